@@ -6,7 +6,7 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 
-namespace Melviren.TurboSystem.AFDCore
+namespace Melmedex.TurboSystem.AFDCore
 {
 	/// <summary>
 	/// Summary description for throughflow.
@@ -1042,6 +1042,29 @@ namespace Melviren.TurboSystem.AFDCore
 			sc90.WaitForExit();
 
 		}	// End of RunSC90
+
+
+		// Run Throughflow DLL in the case folder; the solver takes its file names from sc90.fil there
+		internal unsafe void RunSC90DLL(object dirname)
+		{
+			// IFP: first file unit, LFP: file name lengths, UOptions: user options, LU: log unit, ZCODE: return code
+			int ifp = 0;
+			int lfp = 0;
+			int uOptions = 0;
+			int lu = 0;
+			int zcode = 0;
+
+			// Nothing may leave this thread: a failed run shows as a missing .plt file
+			try
+			{
+				Directory.SetCurrentDirectory((string)dirname);
+				VB_SC90CDU(ref ifp, &lfp, &uOptions, ref lu, out zcode);
+			}
+			catch
+			{
+			}
+
+		}	// End of RunSC90DLL
 
 
 		#endregion	// Functions
