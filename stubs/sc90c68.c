@@ -299,11 +299,22 @@ static double solidity(const row_t *r, double chord, double r1, double r2)
 	return chord * r->nbldes / (M_PI * (r1 + r2));
 }
 
-/* Deviation for blade angles b1b, b2b at incidence inc */
-static double deviation(const row_t *r, int j, double sig, double b1b, double b2b, double inc)
+/* Deviation for blade angles b1b, b2b at incidence inc; k is Carter's m/sqrt(sigma) */
+static double deviation(const row_t *r, int j, double k, double b1b, double b2b, double inc)
 {
-	double m = 0.23 * pow(2.0 * r->el[j][6], 2.0);
-	return -m / sqrt(sig) * (b2b - b1b) + 0.1 * (inc - r->iref[j]) + r->addev;
+	return -k * (b2b - b1b) + 0.1 * (inc - r->iref[j]) + r->addev;
+}
+
+/* Diffusion factor, de Haller number, equivalent diffusion ratio and loss of element j, from its inlet
+ * (x1, w1) and exit (x2, w2) axial and whirl velocities in the blade's frame */
+static void diffusion(row_t *r, int j, double sig, double x1, double w1, double x2, double w2)
+{
+	double v1 = hypot(x1, w1), v2 = hypot(x2, w2);
+
+	r->df[j] = 1.0 - v2 / v1 + fabs(w1 - w2) / (2.0 * sig * v1);
+	r->loss[j] = loss_of(r->df[j]);
+	r->dehal[j] = v2 / v1;
+	r->deq[j] = v1 / v2 * (1.12 + 0.61 * x1 * fabs(w1 - w2) / (sig * v1 * v1));
 }
 
 /* Rotor exit state for exit swirl c2w at axial velocity c2x; returns the exit total pressure */
@@ -318,10 +329,7 @@ static double rotor_exit(row_t *r, int i, int j, double c2x, double c2w, double 
 	*t2 = tt[le][j] + (u2 * c2w - u1 * cw[le][j]) / cpg;
 	s2 = *t2 - (c2x * c2x + c2w * c2w) / (2.0 * cpg);
 	ttr2 = s2 + w2 * w2 / (2.0 * cpg);
-	r->df[j] = 1.0 - w2 / w1 + fabs(w1w - w2w) / (2.0 * sig * w1);
-	r->loss[j] = loss_of(r->df[j]);
-	r->dehal[j] = w2 / w1;
-	r->deq[j] = w1 / w2 * (1.12 + 0.61 * cx[le] * fabs(w1w - w2w) / (sig * w1 * w1));
+	diffusion(r, j, sig, cx[le], w1w, c2x, w2w);
 	ptr2 = ptr1 * pow(ttr2 / ttr1, ex) - r->loss[j] * (ptr1 - ps[le][j]);
 	if (!(s2 > 0) || !(ptr2 > 0))
 		return -1;
@@ -333,7 +341,7 @@ static void row_exit(row_t *r, int i, int j, double c2x)
 {
 	int le = i - 1;
 	double *e = r->el[j], r1 = rr[le][j], r2 = rr[i][j], u1 = omega * r1, u2 = omega * r2;
-	double b1, b2, k, sig, lo, hi, mid, t2, c1, c2;
+	double b1, b2, k, sig, lo, hi, mid, t2;
 	int n;
 
 	r->chord[j] = design ? fabs(e[8]) : e[4];
@@ -351,15 +359,10 @@ static void row_exit(row_t *r, int i, int j, double c2x)
 	}
 
 	if (!r->rotor) {
-		b2 = design ? e[4] : r->bet2b[j] + deviation(r, j, sig, r->bet1b[j], r->bet2b[j], r->inc[j]);
+		b2 = design ? e[4] : r->bet2b[j] + deviation(r, j, k, r->bet1b[j], r->bet2b[j], r->inc[j]);
 		cw[i][j] = c2x * tan(b2 / DEG);
 		tt[i][j] = tt[le][j];
-		c1 = hypot(cx[le], cw[le][j]);
-		c2 = hypot(c2x, cw[i][j]);
-		r->df[j] = 1.0 - c2 / c1 + fabs(cw[le][j] - cw[i][j]) / (2.0 * sig * c1);
-		r->loss[j] = loss_of(r->df[j]);
-		r->dehal[j] = c2 / c1;
-		r->deq[j] = c1 / c2 * (1.12 + 0.61 * cx[le] * fabs(cw[le][j] - cw[i][j]) / (sig * c1 * c1));
+		diffusion(r, j, sig, cx[le], cw[le][j], c2x, cw[i][j]);
 		pt[i][j] = pt[le][j] - r->loss[j] * (pt[le][j] - ps[le][j]);
 	} else if (design) {
 		/* Exit swirl that gives the exit total pressure RELA * STAGP, between no work and no relative swirl */
@@ -376,7 +379,7 @@ static void row_exit(row_t *r, int i, int j, double c2x)
 		b2 = DEG * atan((u2 - cw[i][j]) / c2x);
 		pt[i][j] = rotor_exit(r, i, j, c2x, cw[i][j], &tt[i][j]);
 	} else {
-		b2 = r->bet2b[j] + deviation(r, j, sig, r->bet1b[j], r->bet2b[j], r->inc[j]);
+		b2 = r->bet2b[j] + deviation(r, j, k, r->bet1b[j], r->bet2b[j], r->inc[j]);
 		cw[i][j] = u2 - c2x * tan(b2 / DEG);
 		pt[i][j] = rotor_exit(r, i, j, c2x, cw[i][j], &tt[i][j]);
 	}
