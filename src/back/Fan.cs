@@ -68,7 +68,7 @@ namespace Melmedex.TurboSystem.AFDCore
                     term1 = Aero.Cw1 * Aero.U1 / Aero.U2;
                     term2 = Aero.DeltaP / (Aero.U2 * Aero.Rho * Aero.EtaInput);
                     term3 = Aero.Pdyn / (Aero.U2 * Aero.Rho * Aero.EtaInput);
-                    term3 = term3 * Math.Tan(Aero.Alpha3 * Math.PI / 180.0) * Math.Tan(Aero.Alpha3 * Math.PI / 180.0) + Aero.MixLoss;
+                    term3 = term3 * (Math.Tan(Aero.Alpha3 * Math.PI / 180.0) * Math.Tan(Aero.Alpha3 * Math.PI / 180.0) + Aero.MixLoss);
                     Aero.Cw2 = (float)(term1 + term2 + term3);
                 }
 
