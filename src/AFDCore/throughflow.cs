@@ -128,8 +128,8 @@ namespace Melmedex.TurboSystem.AFDCore
 		*/
 		internal void ReadAorFile(string filename)
 		{
-			FileStream aorStream = new FileStream(filename,FileMode.Open,FileAccess.Read);
-			StreamReader aorFile = new StreamReader(aorStream);	// stream to read the file
+			using FileStream aorStream = new FileStream(filename,FileMode.Open,FileAccess.Read);
+			using StreamReader aorFile = new StreamReader(aorStream);	// stream to read the file
 			IFormatProvider format = new CultureInfo("en-US");	// To read decimal points
 			ArrayList aorData = new ArrayList();
 
@@ -528,8 +528,8 @@ namespace Melmedex.TurboSystem.AFDCore
 		internal void ReadPltFile(string filename, aerodynamics aero, geometry geom)
 		{
 			ArrayList pltData = new ArrayList();
-			FileStream pltStream = new FileStream(filename,FileMode.Open,FileAccess.Read);
-			StreamReader pltFile = new StreamReader(pltStream);
+			using FileStream pltStream = new FileStream(filename,FileMode.Open,FileAccess.Read);
+			using StreamReader pltFile = new StreamReader(pltStream);
 			IFormatProvider format = new CultureInfo("en-US");
 
 			pltFile.ReadLine();
@@ -1013,9 +1013,9 @@ namespace Melmedex.TurboSystem.AFDCore
 			// Start thread
 			thr.Start(dirname);
 
-			// Wait for thread completion or timeout and then restore working directory
+			// Wait for thread completion or timeout; restore the working directory only once the solver has stopped using it
 			bool stopped = thr.Join(30000);
-			Directory.SetCurrentDirectory(origdir);
+			if (stopped) { Directory.SetCurrentDirectory(origdir); }
 
 			// Check throughflow success
 			if (!stopped) 
@@ -1036,7 +1036,7 @@ namespace Melmedex.TurboSystem.AFDCore
 			process.CreateNoWindow	= true;
 			process.WorkingDirectory= @dirname;
 			process.FileName        = @appPath + @"\sc90cv6_8.exe";
-			Process sc90 = new Process();
+			using Process sc90 = new Process();
 			sc90.StartInfo = process;
 			sc90.Start();
 			sc90.WaitForExit();
