@@ -60,8 +60,8 @@ namespace Melmedex.TurboSystem.AFDCore
 			this.bladeHtIGV = this.outerDiam * (1f - this.htrInlet) / 2f;
 			this.bladeHtOGV = this.outerDiam * (1f - this.htrOutlet) / 2f;
 			this.bladeHt = (this.bladeHtIGV + this.bladeHtOGV) / 2f;
-			this.areaInlet = (float)(0.7853981633974483 * (double)this.outerDiam * (double)this.outerDiam * (1.0 - (double)(this.htrInlet * this.htrInlet)));
-			this.areaOutlet = (float)(0.7853981633974483 * (double)this.outerDiam * (double)this.outerDiam * (1.0 - (double)(this.htrOutlet * this.htrOutlet)));
+			this.areaInlet = (float)(Math.PI / 4.0 * this.outerDiam * this.outerDiam * (1.0 - this.htrInlet * this.htrInlet));
+			this.areaOutlet = (float)(Math.PI / 4.0 * this.outerDiam * this.outerDiam * (1.0 - this.htrOutlet * this.htrOutlet));
 			for (int i = 0; i < 12; i++)
 			{
 				this.hub[i] = new PointF(0f, 0f);
@@ -94,13 +94,13 @@ namespace Melmedex.TurboSystem.AFDCore
 		{
 			for (int i = 0; i < 21; i++)
 			{
-				if ((double)points[i].X < 0.3)
+				if (points[i].X < 0.3)
 				{
-					points[i].Y = (float)(0.2969 * Math.Sqrt((double)points[i].X) - 0.096082 * (double)points[i].X - 0.54331 * Math.Pow((double)points[i].X, 2.0) + 0.559395 * Math.Pow((double)points[i].X, 3.0));
+					points[i].Y = (float)(0.2969 * Math.Sqrt(points[i].X) - 0.096082 * points[i].X - 0.54331 * Math.Pow(points[i].X, 2.0) + 0.559395 * Math.Pow(points[i].X, 3.0));
 				}
 				else
 				{
-					points[i].Y = (float)(0.002 + 0.234 * (1.0 - (double)points[i].X) - 0.068571 * Math.Pow(1.0 - (double)points[i].X, 2.0) - 0.093878 * Math.Pow(1.0 - (double)points[i].X, 3.0));
+					points[i].Y = (float)(0.002 + 0.234 * (1.0 - points[i].X) - 0.068571 * Math.Pow(1.0 - points[i].X, 2.0) - 0.093878 * Math.Pow(1.0 - points[i].X, 3.0));
 				}
 				points[i].Y = points[i].Y * ToverC / 0.2f;
 				points[i].Y = 2f * points[i].Y;

@@ -680,13 +680,13 @@ namespace Melmedex.TurboSystem.AFDCore
 			pltStream.Close();
 
 			// Calculate additional parameters for throughflow process
-			pltPower	= (pltPt[11,5]-(float)aero.Pin)*pltFlow/((float)aero.Rho*pltEtaAd);
+			pltPower	= (pltPt[11,5]-aero.Pin)*pltFlow/(aero.Rho*pltEtaAd);
 			pltTorque	= (float)(pltPower/(2.0*Math.PI*aero.Omega/60.0));
 			pltPdyn		= (float)(0.5*aero.Rho*pltCax[11,5]*(pltCax[11,5]));
 			pltPdynPipe = (float)(pltPdyn*(1.0-geom.HTROutlet*geom.HTROutlet)*(1.0-geom.HTROutlet*geom.HTROutlet));
 			pltEtaTT	= (float)(pltFlow*aero.DeltaP/(aero.Rho*pltPower));
-			pltEtaTS	= pltEtaTT*((float)aero.DeltaP-pltPdyn)/(float)aero.DeltaP;
-			pltEtaTSPipe= pltEtaTT*((float)aero.DeltaP-pltPdynPipe)/(float)aero.DeltaP;
+			pltEtaTS	= pltEtaTT*(aero.DeltaP-pltPdyn)/aero.DeltaP;
+			pltEtaTSPipe= pltEtaTT*(aero.DeltaP-pltPdynPipe)/aero.DeltaP;
 			pltPhiMean	= pltCax[5,2]/pltU[5,2];
 			pltPhiHub	= pltCax[5,0]/pltU[5,0];
 			pltLoad[6,2]= ((pltPt[6,2]-pltPt[5,2])/(aero.Rho*pltEtaAd*pltU[6,2]*pltU[6,2]));

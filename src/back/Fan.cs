@@ -707,9 +707,9 @@ namespace Melmedex.TurboSystem.AFDCore
                 beta[ii] = (1.0f - (float)ii / (float)(numPts - 1)) * LEbeta + (float)ii / (float)(numPts - 1) * TEbeta;
                 bavg[ii] = (beta[ii] + beta[ii - 1]) / 2;
 
-                y[ii] = y[ii - 1] + ds / (float)Math.Cos(0.017453292519943295 * bavg[ii]);
+                y[ii] = y[ii - 1] + ds / (float)Math.Cos(Math.PI / 180.0 * bavg[ii]);
                 x[ii] = x[ii - 1] + ds;
-                camber[ii] = new PointF((float)x[ii], (float)y[ii]);
+                camber[ii] = new PointF(x[ii], y[ii]);
             }
             return camber;
         }
