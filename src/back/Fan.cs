@@ -652,17 +652,14 @@ namespace Melmedex.TurboSystem.AFDCore
         internal PointF[] Thickness(PointF LEpt, float LEbeta, PointF TEpt, float TEbeta, float[] x_coord, float ToverC)
         {
             int num = 101;
-            PointF[] camberline = new PointF[num];
-
-            camberline = CamberLine(num,
+            PointF[] camberline = CamberLine(num,
                                     LEpt,
                                     LEbeta,
                                     TEpt,
                                     TEbeta);
 
 
-            float[] meridional = new float[x_coord.Length];
-            meridional = Meridional(camberline, x_coord);
+            float[] meridional = Meridional(camberline, x_coord);
 
             float xScale = camberline[num - 1].X;
             float yScale = camberline[num - 1].Y;
