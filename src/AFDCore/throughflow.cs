@@ -1034,8 +1034,8 @@ namespace Melmedex.TurboSystem.AFDCore
 			ProcessStartInfo process = new ProcessStartInfo();
 			process.UseShellExecute	= false;
 			process.CreateNoWindow	= true;
-			process.WorkingDirectory= @dirname;
-			process.FileName        = @appPath + @"\sc90cv6_8.exe";
+			process.WorkingDirectory= dirname;
+			process.FileName        = appPath + @"\sc90cv6_8.exe";
 			using Process sc90 = new Process();
 			sc90.StartInfo = process;
 			sc90.Start();
